@@ -50,7 +50,6 @@ namespace SASEBO_waveform_acquisition
             //
             this.pictureBox.Location = new System.Drawing.Point(12, 12);
             this.pictureBox.Size = new System.Drawing.Size(645, 400);
-            this.pictureBox.BackColor = System.Drawing.Color.Black;
             //
             // progressLabel
             //
