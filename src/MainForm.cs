@@ -87,12 +87,13 @@ namespace SASEBO_waveform_acquisition
 
         private void startButton_Click(object sender, EventArgs e)
         {
+            ISASEBO sasebo = null;
             try
             {
                 if (scope == null)
                     throw new SASEBOException("Search and select an oscilloscope first.");
                 SecretKey key = new SecretKey(keyBox.Text);
-                ISASEBO sasebo = new SASEBO.SASEBO((Product)productBox.SelectedItem, portBox.Text);
+                sasebo = new SASEBO.SASEBO((Product)productBox.SelectedItem, portBox.Text);
                 controller = new Controller(scope, sasebo, (SASEBOCore)coreBox.SelectedItem, (Mode)modeBox.SelectedItem, key);
                 waveDraw.setOscilloscopeSpec(scope);
                 notes = notesBox.Text;
@@ -104,6 +105,9 @@ namespace SASEBO_waveform_acquisition
             }
             catch (Exception ex)
             {
+                // The board is let go again, so the next Start can open it.
+                if (sasebo != null)
+                    sasebo.Dispose();
                 MessageBox.Show(ex.Message, "Start");
             }
         }

@@ -54,9 +54,6 @@ namespace SASEBO_waveform_acquisition
         public WaveStore(string prefix)
         {
             queue = new BlockingQueue<Trace>();
-            // The writer thread starts before the output streams are opened below, so a trace put
-            // this early can reach a null writer.
-            start();
 
             // A new time-stamped folder per run, e.g. prefix "gii" gives wf_gii_2024_01_31_154502
             // under DATA_DIR.
@@ -70,6 +67,8 @@ namespace SASEBO_waveform_acquisition
             // OpenOrCreate does not truncate, so an existing wave.data would be overwritten from
             // the start and keep any longer tail.
             waveformBin  = new BinaryWriter(new FileStream(Path.Combine(folder, "wave.data"), FileMode.OpenOrCreate));
+            // The writer thread starts only once every output stream is open.
+            start();
         }
 
         public void put(Trace t)
@@ -148,9 +147,9 @@ namespace SASEBO_waveform_acquisition
 
             for(int i = 0; i < waveform.Length; i++)
             {
-                // One trace per line with values separated by spaces; "G" keeps enough digits to
-                // read the float back.
-                waveformSt.Write(waveform[i].ToString("G") + " ");
+                // One trace per line with values separated by spaces; "G9" keeps enough digits to
+                // read the float back, with a '.' in any culture.
+                waveformSt.Write(waveform[i].ToString("G9", System.Globalization.CultureInfo.InvariantCulture) + " ");
             }
             waveformSt.WriteLine();
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -68,6 +69,9 @@ namespace SASEBO_waveform_acquisition.Tests
             Assert.Equal(2e-7, double.Parse(mbs.Query(":TIMebase:POSition?\n"), CultureInfo.InvariantCulture), 12);
             Assert.Equal(-0.25, double.Parse(mbs.Query(":CHANnel1:OFFSet?\n"), CultureInfo.InvariantCulture), 12);
             Assert.Equal(new object[] { XRanges._500ns, 2e-7, YRanges._20mV, -0.25 }, noticed);
+
+            scope.Config = null;
+            Assert.Throws<NullReferenceException>(() => scope.init());
         }
 
         [Fact]

@@ -95,6 +95,7 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
                 }catch(VisaException ve) {
                     Console.WriteLine(ve.Message);
                 }finally {
+                    mbs.Dispose();
                     mbs = null;
                 }
             }
@@ -180,6 +181,8 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
 
         public override void close()
         {
+            if(mbs != null)
+                mbs.Dispose();
             mbs = null;
         }
 
@@ -255,17 +258,15 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
 
         /// <summary>
         /// Sends the raw Config lines first and then the scale, offset and bandwidth settings, so
-        /// the explicit properties override anything Config set. Any error is swallowed, leaving
-        /// the scope partly configured.
+        /// the explicit properties override anything Config set. An error goes on to the caller.
         /// </summary>
         public override void init()
         {
+            open();
+            int preTimeout = mbs.Timeout;
+            // A long timeout while configuring, restored afterward, also on an error.
+            mbs.Timeout = 60000;
             try {
-                open();
-                int preTimeout = mbs.Timeout;
-                // A long timeout while configuring, restored afterward; on an error the longer
-                // timeout stays in place.
-                mbs.Timeout = 60000;
                 foreach(string s in Config)
                 {
                     if(s.Trim().Length > 0)
@@ -280,8 +281,9 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
                 setYOffset();
                 setBWLimit();
                 notice(XRange, XOffset, YRange, YOffset);
+            }finally {
                 mbs.Timeout = preTimeout;
-            }catch(Exception) {/* ignore init error! */}
+            }
         }
 
         private void open()
@@ -290,8 +292,7 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
         }
         private void open(string expr)
         {
-            // Reuses an open session; close only drops the reference so the next call opens a
-            // fresh one.
+            // Reuses an open session; close disposes it, so the next call opens a fresh one.
             if(mbs == null) {
                 mbs = ResourceManager.GetLocalManager().Open(expr) as MessageBasedSession;
                 mbs.Timeout = 3000;

@@ -45,7 +45,7 @@ namespace NationalInstruments.VisaNS
             MessageBasedSession s;
             if (!scopes.TryGetValue(addr, out s))
                 throw new VisaException("Insufficient location information or the requested device is not present: " + addr);
-            return s;
+            return new MessageBasedSession(s);
         }
     }
 
@@ -53,7 +53,7 @@ namespace NationalInstruments.VisaNS
     /// The simulated scope: a record of 4000 points of which the middle 2000 are displayed,
     /// spread over the ten divisions of :TIMebase:SCALe around :TIMebase:POSition.
     /// </summary>
-    public class MessageBasedSession
+    public class MessageBasedSession : IDisposable
     {
         private const int POINTS = 4000, DISPLAYED = 2000;
         private Dictionary<string, string> settings = new Dictionary<string, string>();
@@ -61,11 +61,30 @@ namespace NationalInstruments.VisaNS
         private Random random = new Random();
         private byte[] output = new byte[0];
         private int read;
+        private bool disposed;
 
         public int Timeout { get; set; }
 
+        internal MessageBasedSession() { }
+
+        /// <summary>
+        /// Each session opened on an address shares the instrument's settings and record.
+        /// </summary>
+        internal MessageBasedSession(MessageBasedSession instrument)
+        {
+            settings = instrument.settings;
+            record = instrument.record;
+        }
+
+        public void Dispose()
+        {
+            disposed = true;
+        }
+
         public void Write(string command)
         {
+            if (disposed)
+                throw new ObjectDisposedException("MessageBasedSession");
             // A new command drops any reply not read yet, as the instrument does.
             output = new byte[0];
             read = 0;
