@@ -21,7 +21,7 @@ namespace SASEBO_waveform_acquisition
         {
             this.pb = pb;
             bmp = new Bitmap(pb.Width, pb.Height);
-            this.pb.Image = (Image)bmp;
+            this.pb.Image = bmp;
             // Because the trace is drawn in Paint, Refresh redraws it without touching the bitmap.
             this.pb.Paint += new PaintEventHandler(draw);
             init();
@@ -94,7 +94,7 @@ namespace SASEBO_waveform_acquisition
                 // Append scales after the translate, so y maps to (y + origin) * inverse * H /
                 // (ymax - ymin). Non-inverted with ymin -128, ymax 127 and H 255, the value 127
                 // goes to the top row and -128 to row 255.
-                e.Graphics.ScaleTransform((float)pb.Width / (float)dataPoints.Length, (float)(inverse * pb.Height) / (float)(ymax - ymin), MatrixOrder.Append);
+                e.Graphics.ScaleTransform((float)pb.Width / dataPoints.Length, (float)(inverse * pb.Height) / (ymax - ymin), MatrixOrder.Append);
                 // DrawLines needs at least two points.
                 e.Graphics.DrawLines(Pens.Yellow, dataPoints);
             }

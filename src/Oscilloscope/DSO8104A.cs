@@ -90,7 +90,7 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
                 // Rebuilds a signed 16-bit sample from two bytes, low byte first, matching the
                 // LSBFirst WORD format set in the config; for example bytes 0x34,0x12 give 0x1234.
                 short v = (short)((a[i + 1] << 8) + a[i]);
-                vals[j++] = (float)v;
+                vals[j++] = v;
             }
 
             return vals;

@@ -67,7 +67,7 @@ namespace SASEBO_waveform_acquisition.SASEBO
 
         private int read(int addr)
         {
-            buf[0] = (byte)0x00;
+            buf[0] = 0x00;
             buf[1] = (byte)((addr >> 8) & 0xff);
             buf[2] = (byte)(addr & 0xff);
             Port.write(buf, 3);
@@ -84,7 +84,7 @@ namespace SASEBO_waveform_acquisition.SASEBO
             // land directly in data.
             for (var i = 0; i < len; )
             {
-                buf[j] = (byte)0x00;
+                buf[j] = 0x00;
                 buf[j + 1] = (byte)((addr + i >> 8) & 0xff);
                 buf[j + 2] = (byte)(addr + i & 0xff);
                 i += 2;
@@ -96,7 +96,7 @@ namespace SASEBO_waveform_acquisition.SASEBO
 
         private void write(int addr, int data)
         {
-            buf[0] = (byte)0x01;
+            buf[0] = 0x01;
             buf[1] = (byte)((addr >> 8) & 0xff);
             buf[2] = (byte)(addr & 0xff);
             buf[3] = (byte)((data >> 8) & 0xff);
@@ -112,7 +112,7 @@ namespace SASEBO_waveform_acquisition.SASEBO
             var j = 0;
             for (var i = 0; i < len;)
             {
-                buf[j] = (byte)0x01;
+                buf[j] = 0x01;
                 buf[j + 1] = (byte)((addr + i >> 8) & 0xff);
                 buf[j + 2] = (byte)(addr + i & 0xff);
                 // data[i] is the high byte of each word.
