@@ -202,8 +202,7 @@ namespace SASEBO_waveform_acquisition
             using(StreamWriter writer = new StreamWriter(folder +"\\info.txt")) {
                 // Lists every public field of WaveformInfo by reflection, so a new field shows up
                 // in info.txt without further change.
-                System.Reflection.FieldInfo[] values = typeof(WaveformInfo).GetFields();
-                foreach(System.Reflection.FieldInfo f in values)
+                foreach(System.Reflection.FieldInfo f in typeof(WaveformInfo).GetFields())
                     writer.WriteLine(f.Name +": "+ f.GetValue(info));
             }
             writeKey(c.Key);

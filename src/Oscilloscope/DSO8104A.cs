@@ -75,8 +75,7 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
         {
             waveform_settings();
 
-            string query = String.Format(":WAVeForm:DATA? {0:D},{1:D}\n", XDisplayedOrigin, XDisplayedRange);
-            mbs.Write(query);
+            mbs.Write(String.Format(":WAVeForm:DATA? {0:D},{1:D}\n", XDisplayedOrigin, XDisplayedRange));
             // IEEE 488.2 definite-length block header: '#', then one digit giving how many digits
             // follow, then the byte count; ReadString(2) takes '#' and that digit.
             int intDigits = Convert.ToInt32(mbs.ReadString(2).Substring(1, 1));
