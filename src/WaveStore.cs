@@ -47,7 +47,7 @@ namespace SASEBO_waveform_acquisition
         string folder;
         StreamWriter plaintextSt, ciphertextSt, waveformSt;
         BinaryWriter waveformBin;
-        System.Threading.Thread t;
+        System.Threading.Thread thread;
         Trace last;
 
         public WaveStore() : this("gii") { }
@@ -78,8 +78,8 @@ namespace SASEBO_waveform_acquisition
 
         private void start()
         {
-            t = new System.Threading.Thread(this.loop);
-            t.Start();
+            thread = new System.Threading.Thread(this.loop);
+            thread.Start();
         }
 
         /// <summary>
@@ -88,18 +88,18 @@ namespace SASEBO_waveform_acquisition
         /// </summary>
         public void stop()
         {
-            Trace last = new Trace();
-            last.index = -1;
-            queue.Enqueue(last);
+            Trace sentinel = new Trace();
+            sentinel.index = -1;
+            queue.Enqueue(sentinel);
             // An empty queue only means the sentinel was dequeued; the loop may still be
             // returning, hence the IsAlive check.
             while(queue.Count > 0)
                 System.Threading.Thread.Sleep(500);
 
-            if(t.IsAlive)
+            if(thread.IsAlive)
             {
                 Console.WriteLine("close!!");
-                t.Abort();
+                thread.Abort();
             }
         }
 

@@ -8,7 +8,7 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
         public int XDisplayedRange { get; set; }
         public int XDisplayedOrigin { get; set; }
 
-        string[] s;
+        string[] preamble;
 
         public DSO8104A(string expr)
         {
@@ -99,15 +99,15 @@ namespace SASEBO_waveform_acquisition.Oscilloscope
         {
             // Computed only once per instance; a nonzero XDisplayedRange set from outside skips
             // the preamble query.
-            if (XDisplayedRange == 0 && s == null)
+            if (XDisplayedRange == 0 && preamble == null)
             {
-                s = mbs.Query(":WAVeform:PREamble?\n").Split(',');
+                preamble = mbs.Query(":WAVeform:PREamble?\n").Split(',');
                 // Preamble fields are parsed by position; the origin is the displayed start time
                 // minus the record's first time, divided by the sample interval, giving a point
                 // index.
-                XDisplayedOrigin = (int)((double.Parse(s[12]) - double.Parse(s[5])) / double.Parse(s[4]));
-                int displayedMemoryDepth = (int)(double.Parse(s[11]) / double.Parse(s[4]));
-                int visibleDigitizerPoints = (int)double.Parse(s[2]);
+                XDisplayedOrigin = (int)((double.Parse(preamble[12]) - double.Parse(preamble[5])) / double.Parse(preamble[4]));
+                int displayedMemoryDepth = (int)(double.Parse(preamble[11]) / double.Parse(preamble[4]));
+                int visibleDigitizerPoints = (int)double.Parse(preamble[2]);
                 // The window is the smaller of the displayed span in points and the visible
                 // digitizer points, so the request stays inside the record.
                 XDisplayedRange = (displayedMemoryDepth < visibleDigitizerPoints) ? displayedMemoryDepth : visibleDigitizerPoints;

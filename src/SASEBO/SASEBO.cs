@@ -10,7 +10,7 @@ namespace SASEBO_waveform_acquisition.SASEBO
     class SASEBO : ISASEBO
     {
         private Platform port;
-        private Type t;
+        private Type registers;
         public SASEBOCore Core { get; private set; }
         public Product Lsi { get; private set; }
         public string Version { get; private set; }
@@ -20,7 +20,7 @@ namespace SASEBO_waveform_acquisition.SASEBO
             this.port = new Platform(port);
             Lsi = product;
             // If saseboName does not resolve, Type.GetType returns null and this line throws.
-            t = Type.GetType(product.saseboName).GetNestedType("Register");
+            registers = Type.GetType(product.saseboName).GetNestedType("Register");
         }
 
         public void init(SASEBOCore core, Mode mode, Key key)
@@ -111,11 +111,11 @@ namespace SASEBO_waveform_acquisition.SASEBO
             {
                 // Names must match Register members exactly, including case. A miss shows a
                 // message box and then throws SASEBOException.
-                return (Enum)Enum.Parse(t, s);
+                return (Enum)Enum.Parse(registers, s);
             }
             catch (ArgumentException)
             {
-                var message = string.Format("There's no register {0} in {1}", s, t.Name);
+                var message = string.Format("There's no register {0} in {1}", s, registers.Name);
                 MessageBox.Show(message);
                 throw new SASEBOException(message);
             }
